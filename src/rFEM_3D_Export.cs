@@ -287,10 +287,7 @@ namespace rFER_ExcelExp
 
                     int d = fOffsetAnz + linienOben_punktNr_b.FindeKnotenNr().Count + linienMitte_punktNr_b.FindeKnotenNr().Count + linienQuer_punktNr_b.FindeKnotenNr().Count;
 
-                    // The first entry adds i_line on top of fOffsetAnz, which already contains
-                    // i_line. As a result, the two terms only agree when the model started with no
-                    // lines.
-                    string tempQ = Convert.ToString(surfOffset + 1 + i_line + fOffsetAnz) + ", " + Convert.ToString(surfOffset + 1 + a) + ", " + Convert.ToString(surfOffset + 1 + c) + ", " + Convert.ToString(surfOffset + 1 + d);
+                    string tempQ = Convert.ToString(surfOffset + 1 + fOffsetAnz) + ", " + Convert.ToString(surfOffset + 1 + a) + ", " + Convert.ToString(surfOffset + 1 + c) + ", " + Convert.ToString(surfOffset + 1 + d);
                     
                     list.Add(tempQ);
                     surfOffset++;

@@ -103,6 +103,20 @@ namespace rFER_ExcelExp.Tests
         }
 
         [Fact]
+        public void SecondSolveContinuesTheNumberingOfTheModel()
+        {
+            new rFEM_3D_Export().Solve(Box(OneElementOfTwoSegments, 2, true));
+            new rFEM_3D_Export().Solve(Box(OneElementOfTwoSegments, 2, true));
+
+            Assert.Equal(36, model.Nodes.Count);
+            Assert.Equal(48, model.Lines.Count);
+            Assert.Equal(22, model.Surfaces.Count);
+            Assert.Equal("40, 44, 45, 47", model.Surfaces[20].Surface.BoundaryLineList);
+            Assert.Equal(4, model.Solids.Count);
+            Assert.Equal("12, 14, 16, 18, 19, 21", model.Solids[2].Solid.SurfaceList);
+        }
+
+        [Fact]
         public void NodeNumbersAreFoundByPositionAndOffset()
         {
             List<GH_Point> kList = new List<GH_Point> { P(0, 0, 0), P(1, 0, 0), P(1, 0, 0), P(2, 0, 0) };
