@@ -78,13 +78,13 @@ namespace rFER_ExcelExp.Example
             for (int i = 0; i < model.Surfaces.Count; i++)
             {
                 SurfaceItem s = model.Surfaces[i];
-                Console.WriteLine("  surface " + (i + 1) + ": lines " + s.Surface.BoundaryLineList + ", " + s.Surface.GeometryType + ", axes " +
+                Console.WriteLine("  surface " + (i + 1) + ": lines " + s.Data.BoundaryLineList + ", " + s.Data.GeometryType + ", axes " +
                     (s.Axes.HasValue ? s.Axes.Value.Direction + " " + s.Axes.Value.LineList : "as given"));
             }
             for (int i = 0; i < model.Solids.Count; i++)
             {
                 SolidItem s = model.Solids[i];
-                Console.WriteLine("  solid " + (i + 1) + ": surfaces " + s.Solid.SurfaceList + ", axes " +
+                Console.WriteLine("  solid " + (i + 1) + ": surfaces " + s.Data.SurfaceList + ", axes " +
                     (s.Axes.HasValue ? s.Axes.Value.Direction + " " + s.Axes.Value.SurfaceNo : "as given"));
             }
         }

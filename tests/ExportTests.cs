@@ -75,10 +75,10 @@ namespace rFER_ExcelExp.Tests
             Assert.Equal("1, 2, 3", model.Lines[4].NodeList);
             Assert.Equal(LineType.PolylineType, model.Lines[4].Type);
             Assert.Equal(11, model.Surfaces.Count);
-            Assert.Equal("1, 5, 6, 8", model.Surfaces[0].Surface.BoundaryLineList);
-            Assert.Equal("16, 20, 21, 23", model.Surfaces[9].Surface.BoundaryLineList);
+            Assert.Equal("1, 5, 6, 8", model.Surfaces[0].Data.BoundaryLineList);
+            Assert.Equal("16, 20, 21, 23", model.Surfaces[9].Data.BoundaryLineList);
             Assert.Equal(2, model.Solids.Count);
-            Assert.Equal("1, 3, 5, 7, 8, 10", model.Solids[0].Solid.SurfaceList);
+            Assert.Equal("1, 3, 5, 7, 8, 10", model.Solids[0].Data.SurfaceList);
             Assert.Equal(3, model.Solids[0].Axes.Value.SurfaceNo);
         }
 
@@ -90,7 +90,7 @@ namespace rFER_ExcelExp.Tests
             Assert.Equal(28, model.Lines.Count);
             Assert.Equal(12, model.Surfaces.Count);
             Assert.Equal(2, model.Solids.Count);
-            Assert.Equal("2, 4, 6, 9, 10, 12", model.Solids[1].Solid.SurfaceList);
+            Assert.Equal("2, 4, 6, 9, 10, 12", model.Solids[1].Data.SurfaceList);
         }
 
         [Fact]
@@ -111,9 +111,9 @@ namespace rFER_ExcelExp.Tests
             Assert.Equal(36, model.Nodes.Count);
             Assert.Equal(48, model.Lines.Count);
             Assert.Equal(22, model.Surfaces.Count);
-            Assert.Equal("40, 44, 45, 47", model.Surfaces[20].Surface.BoundaryLineList);
+            Assert.Equal("40, 44, 45, 47", model.Surfaces[20].Data.BoundaryLineList);
             Assert.Equal(4, model.Solids.Count);
-            Assert.Equal("12, 14, 16, 18, 19, 21", model.Solids[2].Solid.SurfaceList);
+            Assert.Equal("12, 14, 16, 18, 19, 21", model.Solids[2].Data.SurfaceList);
         }
 
         [Fact]

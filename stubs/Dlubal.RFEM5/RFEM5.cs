@@ -163,42 +163,38 @@ namespace Dlubal.RFEM5
         }
     }
 
-    public class SurfaceItem : ISurface
+    /// <summary>
+    /// An object the model holds, with the axes set on it, if any.
+    /// </summary>
+    public class Item<TData, TAxes> where TAxes : struct
     {
         readonly Model model;
-        public readonly Surface Surface;
-        public SurfaceAxes? Axes;
+        public readonly TData Data;
+        public TAxes? Axes;
 
-        public SurfaceItem(Model model, Surface surface)
+        public Item(Model model, TData data)
         {
             this.model = model;
-            Surface = surface;
+            Data = data;
         }
 
-        public void SetInputAxes(ref SurfaceAxes axes)
+        protected void Set(TAxes axes)
         {
             model.Modifying();
             Axes = axes;
         }
     }
 
-    public class SolidItem : ISolid
+    public class SurfaceItem : Item<Surface, SurfaceAxes>, ISurface
     {
-        readonly Model model;
-        public readonly Solid Solid;
-        public SolidAxes? Axes;
+        public SurfaceItem(Model model, Surface surface) : base(model, surface) { }
+        public void SetInputAxes(ref SurfaceAxes axes) { Set(axes); }
+    }
 
-        public SolidItem(Model model, Solid solid)
-        {
-            this.model = model;
-            Solid = solid;
-        }
-
-        public void SetAxes(ref SolidAxes axes)
-        {
-            model.Modifying();
-            Axes = axes;
-        }
+    public class SolidItem : Item<Solid, SolidAxes>, ISolid
+    {
+        public SolidItem(Model model, Solid solid) : base(model, solid) { }
+        public void SetAxes(ref SolidAxes axes) { Set(axes); }
     }
 }
 
