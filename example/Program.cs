@@ -24,7 +24,8 @@ namespace rFER_ExcelExp.Example
             Console.WriteLine("Component " + component.Name + ", category " + component.Category);
             foreach (GH_InputParam input in component.Inputs)
                 Console.WriteLine("  input \"" + input.Name + "\": " + input.Kind + ", " + input.Access);
-            Console.WriteLine("Icon " + component.Icon_24x24.Width + "x" + component.Icon_24x24.Height);
+            System.Drawing.Bitmap icon = component.Icon_24x24;
+            Console.WriteLine("Icon " + icon.Width + "x" + icon.Height);
 
             foreach (string file in args)
             {
