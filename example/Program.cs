@@ -42,7 +42,9 @@ namespace rFER_ExcelExp.Example
                     else
                         da.Values[name] = Parse(input, line.Substring(eq + 1).Trim());
                 }
-                component.Solve(da);
+                // As Grasshopper does, an exception of the solution is shown and the next one goes on.
+                try { component.Solve(da); }
+                catch (Exception e) { Console.WriteLine(file + ": solution exception: " + e.Message); }
                 Console.WriteLine();
                 Console.WriteLine("Model after " + file + ":");
                 Print(Marshal.ActiveModel);

@@ -50,13 +50,18 @@ namespace rFER_ExcelExp
             modelData_.PrepareModification();
 
             // Set all new nodes at once.
-            modelData_.SetNodes(ref nodeArray_);
+            try
+            {
+                modelData_.SetNodes(ref nodeArray_);
+            }
+            finally
+            {
+                // Finish data modification.
+                modelData_.FinishModification();
 
-            // Finish data modification.
-            modelData_.FinishModification();
-
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
+            }
         }
 
 
@@ -88,26 +93,25 @@ namespace rFER_ExcelExp
             // Set new node.
             try
             {               
-                // A failure to set the node is swallowed. FinishModification and UnlockLicense
-                // still run, and the caller is not told.
+                // A failure to set the node reaches the caller, after FinishModification and
+                // UnlockLicense have run.
                 modelData_.SetNode(ref node_);
                 
             }           
-            catch (Exception e)
+            finally
             {
-            }
-            
-            // Finish data modification.
-            modelData_.FinishModification();
+                // Finish data modification.
+                modelData_.FinishModification();
 
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
+            }
         }
 
 
         /// <summary>
         /// nList is a comma-separated list of node numbers, as built by FindeKnotenNr. Any failure
-        /// inside SetLine is swallowed.
+        /// inside SetLine reaches the caller.
         /// </summary>
         public void CreateLine(string nList, string type, string comment)
         {
@@ -141,15 +145,14 @@ namespace rFER_ExcelExp
             {
                 modelData_.SetLine(ref line_);                
             }
-            catch (Exception e)
+            finally
             {
+                // Finish data modification.
+                modelData_.FinishModification();
+
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
             }
-
-            // Finish data modification.
-            modelData_.FinishModification();
-
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
         }
 
 
@@ -197,43 +200,39 @@ namespace rFER_ExcelExp
             // Set new surface.
             try
             {
-                // If this fails, the exception is swallowed, and the lookup of fNr below may find
-                // no surface or a different one.
+                // If this fails, the exception reaches the caller and the axes are not set.
                 modelData_.SetSurface(ref surface);
             }
-            catch (Exception e)
+            finally
             {
+                // Finish data modification.
+                modelData_.FinishModification();
+
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
             }
 
-            // Finish data modification.
-            modelData_.FinishModification();
-
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
+            // Lock application license again for the second modification block.
+            model_.GetApplication().LockLicense();
 
             // Prepare model data for modification.
-           
             modelData_.PrepareModification();
 
             // Set surface axes.
             try
             {
-                
-                // Runs after UnlockLicense has already been called once. This block is then
-                // followed by a second unlock with no matching lock.
                 ISurface iSurface = modelData_.GetSurface(fNr, ItemAt.AtNo);
                 iSurface.SetInputAxes(ref axes);
 
             }
-            catch (Exception e)
+            finally
             {
+                // Finish data modification.
+                modelData_.FinishModification();
+
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
             }
-
-            // Finish data modification.
-            modelData_.FinishModification();
-
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
         }
 
         /// <summary>
@@ -276,15 +275,14 @@ namespace rFER_ExcelExp
             {
                 modelData_.SetSurface(ref surface);
             }
-            catch (Exception e)
+            finally
             {
+                // Finish data modification.
+                modelData_.FinishModification();
+
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
             }
-
-            // Finish data modification.
-            modelData_.FinishModification();
-
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
 
 
         }
@@ -328,15 +326,14 @@ namespace rFER_ExcelExp
             {
                 modelData_.SetSurface(ref surface);
             }
-            catch (Exception e)
+            finally
             {
+                // Finish data modification.
+                modelData_.FinishModification();
+
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
             }
-
-            // Finish data modification.
-            modelData_.FinishModification();
-
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
 
 
         }
@@ -386,21 +383,20 @@ namespace rFER_ExcelExp
             try
             {
                 // If SetSolid fails, GetSolid and SetAxes are skipped, because all three share one
-                // try block and its catch swallows the exception.
+                // try block, and the exception reaches the caller.
                 modelData_.SetSolid(ref solid);
                 ISolid iSolid = modelData_.GetSolid(solidNr, ItemAt.AtNo);
                 iSolid.SetAxes(ref axes);
                 
             }
-            catch (Exception e)
+            finally
             {
+                // Finish data modification.
+                modelData_.FinishModification();
+
+                // Unlock Application license.
+                model_.GetApplication().UnlockLicense();
             }
-
-            // Finish data modification.
-            modelData_.FinishModification();
-
-            // Unlock Application license.
-            model_.GetApplication().UnlockLicense();
         }
     }
 }
