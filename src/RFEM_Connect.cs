@@ -340,10 +340,10 @@ namespace rFER_ExcelExp
 
         /// <summary>
         /// solidNr must equal the number the new solid receives, because its axes are set by
-        /// looking it up by that number. surfOffset is the surface number the solid's XY axes are
-        /// aligned with, not an offset.
+        /// looking it up by that number. alignSurfaceNr is the surface number the solid's XY axes
+        /// are aligned with.
         /// </summary>
-        public void CreateSolid(string sList,int solidNr, int surfOffset)
+        public void CreateSolid(string sList,int solidNr, int alignSurfaceNr)
         {
             // Get active model.
             IModel model_ = Marshal.GetActiveObject("RFEM5.Model") as IModel;
@@ -373,8 +373,8 @@ namespace rFER_ExcelExp
             // axis direction
             axes.Direction = SolidAxesDirection.SolidAxesXYParallelToSurface;
 
-            // offset
-            axes.SurfaceNo = surfOffset;
+            // surface to align with
+            axes.SurfaceNo = alignSurfaceNr;
 
             // Prepare model data for modification.
             modelData_.PrepareModification();
