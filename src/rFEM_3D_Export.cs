@@ -275,7 +275,7 @@ namespace rFER_ExcelExp
                     cnRFEM.CreateQuad(q);
                 }
 
-                List<string> list = new List<string>();
+                List<string> quadlist5 = new List<string>();
                 surfOffset = 0;
                 // The number of line groups up to the end of the bottom connection group,
                 // including i_line, is used as the base for side B.
@@ -289,11 +289,11 @@ namespace rFER_ExcelExp
 
                     string tempQ = Convert.ToString(surfOffset + 1 + fOffsetAnz) + ", " + Convert.ToString(surfOffset + 1 + a) + ", " + Convert.ToString(surfOffset + 1 + c) + ", " + Convert.ToString(surfOffset + 1 + d);
                     
-                    list.Add(tempQ);
+                    quadlist5.Add(tempQ);
                     surfOffset++;
                 }
 
-                foreach (string q in list)
+                foreach (string q in quadlist5)
                 {
                     cnRFEM.CreateQuad(q);
                 }
@@ -308,7 +308,7 @@ namespace rFER_ExcelExp
 
                 solidCount = 0;
                 // One solid per top A quad. The six surface numbers come from the group positions
-                // of quadlist to quadlist4. The quads in list are created but are not counted
+                // of quadlist to quadlist4. The quads in quadlist5 are created but are not counted
                 // here.
                 foreach (string p in quadlist)
                 {
