@@ -26,9 +26,7 @@ namespace rFER_ExcelExp
         /// </summary>
         public double dist()
         {
-            double d = Math.Sqrt((p1.Value.X - p2.Value.X)*(p1.Value.X - p2.Value.X)+(p1.Value.Y - p2.Value.Y)*(p1.Value.Y - p2.Value.Y)+ (p1.Value.Z - p2.Value.Z) * (p1.Value.Z - p2.Value.Z));
-              
-            return d;
+            return Math.Sqrt((p1.Value.X - p2.Value.X)*(p1.Value.X - p2.Value.X)+(p1.Value.Y - p2.Value.Y)*(p1.Value.Y - p2.Value.Y)+ (p1.Value.Z - p2.Value.Z) * (p1.Value.Z - p2.Value.Z));
         }
 
         

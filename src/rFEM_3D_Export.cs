@@ -306,7 +306,6 @@ namespace rFER_ExcelExp
 
                 List<string> sList = new List<string>();
 
-                solidCount = 0;
                 // One solid per top A quad. The six surface numbers come from the group positions
                 // of quadlist to quadlist4. The quads in quadlist5 are created but are not counted
                 // here.
